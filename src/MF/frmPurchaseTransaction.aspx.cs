@@ -175,6 +175,7 @@ public class MF_frmPurchaseTransaction : FT.BasePage, System.Web.SessionState.IR
         catch (Exception ex)
         {
             ErrorLog.WriteLog("frmPurchaseTransaction.aspx", "Page_Load", ex.ToString());
+            Master.SetErrorMessage(MsgManager.GetMsgCodeValue("MF49"), false);
         }
     }
 
@@ -288,6 +289,7 @@ public class MF_frmPurchaseTransaction : FT.BasePage, System.Web.SessionState.IR
         catch (Exception ex)
         {
             ErrorLog.WriteLog("frmPurchaseTransaction.aspx", "btnSubmit_Click", ex.ToString());
+            Master.SetErrorMessage(MsgManager.GetMsgCodeValue("MF49"), false);
         }
     }
 
@@ -333,7 +335,7 @@ public class MF_frmPurchaseTransaction : FT.BasePage, System.Web.SessionState.IR
             if (hidTransactionMode.Value == "2")
             {
                 objTransactionDetails.TransactionMode = "2";
-                objTransactionDetails.OldAmount = Convert.ToDouble(txtAmount.Value.Trim());
+                objTransactionDetails.OldAmount = Convert.ToDouble(hidAmount.Value.Trim());
                 objTransactionDetails.TransactionSeqNo = hidTransactionNo.Value.Trim();
             }
             else
