@@ -241,11 +241,11 @@ public class MF_frmPurchaseTransaction : FT.BasePage, System.Web.SessionState.IR
             {
                 if (!Master.SetUserAMCTransactionDetails(strUserId, strGroupId, objResponse.ResponseDataset, strTransactionMode, objTransactionDetails))
                 {
-                    ((WebControl)btnSubmit).Enabled = false;
+                    btnSubmit.Enabled = false;
                 }
                 else
                 {
-                    ((WebControl)btnSubmit).Enabled = true;
+                    btnSubmit.Enabled = true;
                 }
             }
 
