@@ -32,7 +32,7 @@ public class MF_frmPurchaseTransaction : FT.BasePage, System.Web.SessionState.IR
 
     private NameValueCollection nvcCollection;
 
-    public MF_MasterPages_Transactions Master
+    public new MF_MasterPages_Transactions Master
     {
         get
         {
